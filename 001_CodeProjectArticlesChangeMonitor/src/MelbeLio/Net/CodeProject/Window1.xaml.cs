@@ -95,15 +95,15 @@ namespace MelbeLio.Net.CodeProject
             r["Popularity"] = article.Popularity;
             if (!initialSync) 
             {
-                updateTable();
-                // The popup must be created on the UI thread.
+                // The table and the popup must be touched on the UI thread.
                 this.Dispatcher.Invoke(
                     DispatcherPriority.Normal,
                     (RefreshDelegate)delegate()
                     {
+                        updateTable();
                         if (soundAlertCheckBox.IsChecked.Value)
                         {
-                            SimplePopup.ShowPopup(((Article)sender).Title + " added");
+                            SimplePopup.ShowPopup(article.Title + " added");
                         }
                     }
                 );
