@@ -18,7 +18,7 @@ while (true)
     string id = context.Request.QueryString["id"] ?? "";
     string file = Path.Combine(members, id + ".txt");
     StringBuilder page = new StringBuilder("<html><body>\n");
-    foreach (string line in id != "" && File.Exists(file) ? File.ReadAllLines(file) : new string[0])
+    foreach (string line in File.Exists(file) ? File.ReadAllLines(file) : new string[0])
     {
         if (line.Trim() == "" || line.StartsWith("#"))
         {
