@@ -75,6 +75,13 @@ namespace MelbeLio.Net.CodeProject
 
         private void summary_ArticleAdded(object sender, Article article)
         {
+            // Auto-update adds articles from a background thread, and the table and the map are
+            // only changed on the UI thread.
+            if (!this.Dispatcher.CheckAccess())
+            {
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, (RefreshDelegate)delegate() { summary_ArticleAdded(sender, article); });
+                return;
+            }
             DataRow r = dataTable.NewRow();
             // Dictionary.Add throws if the same article is added twice.
             dataRows.Add(article, r);
