@@ -75,8 +75,8 @@ namespace MelbeLio.Net.CodeProject
 
         private void summary_ArticleAdded(object sender, Article article)
         {
-            // Auto-update adds articles from a background thread, and the table and the map are
-            // only changed on the UI thread.
+            // Auto-update adds articles from a background thread, and the table, the map and the
+            // popup are only touched on the UI thread.
             if (!this.Dispatcher.CheckAccess())
             {
                 this.Dispatcher.Invoke(DispatcherPriority.Normal, (RefreshDelegate)delegate() { summary_ArticleAdded(sender, article); });
@@ -102,18 +102,11 @@ namespace MelbeLio.Net.CodeProject
             r["Popularity"] = article.Popularity;
             if (!initialSync) 
             {
-                // The table and the popup must be touched on the UI thread.
-                this.Dispatcher.Invoke(
-                    DispatcherPriority.Normal,
-                    (RefreshDelegate)delegate()
-                    {
-                        updateTable();
-                        if (soundAlertCheckBox.IsChecked.Value)
-                        {
-                            SimplePopup.ShowPopup(article.Title + " added");
-                        }
-                    }
-                );
+                updateTable();
+                if (soundAlertCheckBox.IsChecked.Value)
+                {
+                    SimplePopup.ShowPopup(article.Title + " added");
+                }
             }
         }
 
