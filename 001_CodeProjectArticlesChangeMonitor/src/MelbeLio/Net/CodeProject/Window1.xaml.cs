@@ -8,7 +8,6 @@ using System.Data;
 using System.Windows.Threading;
 using MelbeLio.WPF.DataTableDataGridView;
 using MelbeLio.WPF.StandardPopups;
-using System.Windows.Media;
 
 namespace MelbeLio.Net.CodeProject
 {
