@@ -65,11 +65,11 @@ namespace MelbeLio.WPF.DataTableDataGridView
                 columnDefinition.Width = new System.Windows.GridLength();
                 this.masterGrid.ColumnDefinitions.Add(columnDefinition);
             }
-            System.Windows.Controls.RowDefinition rowDefinition1 = new System.Windows.Controls.RowDefinition();
+            System.Windows.Controls.RowDefinition headerRowDefinition = new System.Windows.Controls.RowDefinition();
             // Row 0 is the header row with a fixed height of 30. Data row i sits in grid row i +
             // 1, so a table of 3 rows uses 4 grid rows.
-            rowDefinition1.Height = new System.Windows.GridLength(30);
-            this.masterGrid.RowDefinitions.Add(rowDefinition1);
+            headerRowDefinition.Height = new System.Windows.GridLength(30);
+            this.masterGrid.RowDefinitions.Add(headerRowDefinition);
             for (int i = 0; i < table.Rows.Count; i++)
             {
                 System.Windows.Controls.RowDefinition rowDefinition = new System.Windows.Controls.RowDefinition();
@@ -79,42 +79,42 @@ namespace MelbeLio.WPF.DataTableDataGridView
             // With zero data rows, only the header row is built and Cells becomes a 0 by n array.
             for (int i = 0; i < table.Columns.Count; i++)
             {
-                DataTableGridTextCell dataTableGridTextCell = new DataTableGridTextCell();
-                dataTableGridTextCell.Value = table.Columns[i].ColumnName;
-                this.masterGrid.Children.Add(dataTableGridTextCell);
-                System.Windows.Controls.Grid.SetRow(dataTableGridTextCell, 0);
-                System.Windows.Controls.Grid.SetColumn(dataTableGridTextCell, i);
-                this.columnHeaders.Add(dataTableGridTextCell);
+                DataTableGridTextCell headerCell = new DataTableGridTextCell();
+                headerCell.Value = table.Columns[i].ColumnName;
+                this.masterGrid.Children.Add(headerCell);
+                System.Windows.Controls.Grid.SetRow(headerCell, 0);
+                System.Windows.Controls.Grid.SetColumn(headerCell, i);
+                this.columnHeaders.Add(headerCell);
             }
             for (int i = 0; i < table.Rows.Count; i++)
             {
                 for (int j = 0; j < table.Columns.Count; j++)
                 {
-                    DataTableGridTextCell dataTableGridTextCell1 = new DataTableGridTextCell();
+                    DataTableGridTextCell bodyCell = new DataTableGridTextCell();
                     // The raw cell object goes straight to Label.Content, so it is shown as the
                     // Label renders it. A DBNull value is not swapped for anything.
-                    dataTableGridTextCell1.Value = table.Rows[i][j];
-                    this.masterGrid.Children.Add(dataTableGridTextCell1);
-                    System.Windows.Controls.Grid.SetRow(dataTableGridTextCell1, i + 1);
-                    System.Windows.Controls.Grid.SetColumn(dataTableGridTextCell1, j);
-                    this.cells[i, j] = dataTableGridTextCell1;
+                    bodyCell.Value = table.Rows[i][j];
+                    this.masterGrid.Children.Add(bodyCell);
+                    System.Windows.Controls.Grid.SetRow(bodyCell, i + 1);
+                    System.Windows.Controls.Grid.SetColumn(bodyCell, j);
+                    this.cells[i, j] = bodyCell;
                     // Parity counts from the first data row, which is index 0 and so even. The
                     // header row is left out of this count.
                     if (i % 2 != 0)
                     {
-                        this.oddRowCells.Add(dataTableGridTextCell1);
+                        this.oddRowCells.Add(bodyCell);
                     }
                     else
                     {
-                        this.evenRowCells.Add(dataTableGridTextCell1);
+                        this.evenRowCells.Add(bodyCell);
                     }
                     if (j % 2 != 0)
                     {
-                        this.oddColumnCells.Add(dataTableGridTextCell1);
+                        this.oddColumnCells.Add(bodyCell);
                     }
                     else
                     {
-                        this.evenColumnCells.Add(dataTableGridTextCell1);
+                        this.evenColumnCells.Add(bodyCell);
                     }
                 }
             }
